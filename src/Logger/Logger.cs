@@ -1,0 +1,312 @@
+using System; 
+using System.Collections.Generic; 
+using System.Text; 
+using System.Reflection; 
+using System.Diagnostics; 
+using log4net.Config; 
+using log4net; 
+using Com.TeldeRen.WinRichCopy.Utilities; 
+ 
+namespace Com.TeldeRen.WinRichCopy.Logger
+{ 
+    /// <summary>
+    /// One traced operation: its ID, when it began, and the call stack captured at OpBeg, used for
+    /// indentation and caller names.
+    /// </summary>
+    public class Operation 
+    { 
+        public int ID; 
+        public System.Diagnostics.StackFrame[] CallStack; 
+        public DateTime BeginTime;
+         
+        public string getLeadSpaces() 
+        { 
+            string strLeadingSpaces = ""; 
+            int MethodLevel = this.MethodLevel(); 
+ 
+            for (int i = 0; i < MethodLevel; i++) 
+            { 
+                strLeadingSpaces += "-"; 
+            } 
+            return strLeadingSpaces; 
+        } 
+ 
+        /// <summary>
+        /// Counts consecutive frames above the first whose type namespace starts with "TSO". It
+        /// stops at the first frame that does not match.
+        /// </summary>
+        private int MethodLevel() 
+        { 
+            int level = 0; 
+ 
+            for (int i = 1; i < CallStack.Length; i++) 
+            { 
+                if (CallStack[i].GetMethod().ReflectedType.Namespace.StartsWith("TSO")) 
+                { 
+                    level++; 
+                } 
+                else 
+                { 
+                    break; 
+                } 
+            } 
+            return level; 
+        } 
+ 
+        private string GetCallerName() 
+        { 
+            string msgStr = string.Empty; 
+            int i = 1; 
+ 
+            // Skips one more frame when frame 1 is DcLog itself, such as OpErr(Exception) calling
+            // OpBeg, so the name shown is the real caller.
+            if (CallStack[1].GetMethod().ReflectedType == typeof(DcLog)) 
+            { 
+                i = 2; 
+            } 
+            msgStr = CallStack[i].GetMethod().ReflectedType + "\t" 
+                + CallStack[i].GetMethod().Name; 
+            return msgStr; 
+        } 
+ 
+        private string GetCallerMethodName() 
+        { 
+            string msgStr = string.Empty; 
+            int i = 1; 
+ 
+            if (CallStack[1].GetMethod().ReflectedType == typeof(DcLog)) 
+            { 
+                i = 2; 
+            } 
+            msgStr =  CallStack[i].GetMethod().Name; 
+            return msgStr; 
+        } 
+ 
+        public string getBeginMessage() 
+        { 
+            StringBuilder msg = new StringBuilder(); 
+            msg.Append(this.getLeadSpaces()); 
+            msg.Append("-> "); 
+            msg.Append(this.GetCallerMethodName()); 
+            return msg.ToString(); 
+        } 
+ 
+        public string getEndMessage() 
+        { 
+            StringBuilder msg = new StringBuilder(); 
+            TimeSpan diffTs = DateTime.Now - this.BeginTime; 
+             
+            msg.Append("<-"); 
+            msg.Append(this.getLeadSpaces() +" "  ); 
+            msg.Append(this.GetCallerMethodName()); 
+             
+            msg.Append(" Elapsed time " + Format.FormatTimeSpanMin(diffTs) ); 
+            return msg.ToString(); 
+        } 
+ 
+        public string getTraceMessage(string message) 
+        { 
+            StringBuilder msg = new StringBuilder(); 
+            TimeSpan diffTs = DateTime.Now - this.BeginTime; 
+ 
+            msg.Append(this.getLeadSpaces()); 
+            msg.Append("-> "); 
+            msg.Append(this.GetCallerMethodName());
+
+            msg.Append(" " + message + " (" + Format.FormatTimeSpanMin(diffTs) + ")");
+            return msg.ToString(); 
+        }
+ 
+    } 
+ 
+    /// <summary>
+    /// Process-wide singleton for operation logging. Every OpBeg adds an Operation to
+    /// operationState, and nothing here ever removes one, so the dictionary grows for the life of
+    /// the process.
+    /// </summary>
+    public class DcLog 
+    { 
+        readonly ILog log = LogManager.GetLogger(typeof(DcLog)); 
+        static readonly object locker = new object(); 
+ 
+        DcLog() 
+        { 
+            this.operationState = new Dictionary<int, Operation>(); 
+        } 
+ 
+        static DcLog instance = null; 
+        static int operationSequence = 1; 
+ 
+        private Dictionary<int, Operation> operationState = new Dictionary<int, Operation>(); 
+ 
+        public static DcLog Instance 
+        { 
+            get 
+            { 
+                // The lock makes creation and log4net configuration happen once. Configuration
+                // falls back to the basic console setup when the "log4net" section is missing or
+                // invalid.
+                lock (locker) 
+                { 
+                    if (instance == null) 
+                    { 
+                        instance = new DcLog(); 
+                        try 
+                        { 
+                            System.Xml.XmlElement config =   
+                                System.Configuration.ConfigurationManager.GetSection("log4net") as  
+                                System.Xml.XmlElement; 
+                            XmlConfigurator.Configure(config); 
+                        } 
+                        catch (Exception ex) 
+                        { 
+                            BasicConfigurator.Configure(); 
+                            // This call runs while instance is already set and locker is held.
+                            // OpBeg re-enters lock(locker), which works because Monitor locks are
+                            // reentrant on the same thread.
+                            OpErr( ex); 
+                        } 
+                    } 
+                } 
+                return instance; 
+            } 
+        } 
+ 
+        private Operation GetOperation(int opID) 
+        { 
+            Operation op = null; 
+            // Locks the dictionary itself, but OpBeg adds under locker, so these two locks do not
+            // exclude each other.
+            lock (operationState) 
+            { 
+                if (operationState.ContainsKey(opID)) 
+                { 
+                    op = operationState[opID]; 
+                } 
+                else 
+                { 
+                    // An unknown ID is reported on the console with the current stack, and callers
+                    // then skip logging.
+                    Console.WriteLine("ERROR : No Operation ID [" + opID + "]"); 
+                    System.Diagnostics.StackFrame[] currCallStack = new System.Diagnostics.StackTrace().GetFrames(); 
+                    for (int i = 1; i < currCallStack.Length; i++) 
+                    { 
+                        Console.WriteLine(currCallStack[i].GetMethod().ReflectedType + "\t" 
+                        + currCallStack[i].GetMethod().Name); 
+                    } 
+                } 
+            } 
+            return op; 
+        } 
+ 
+ 
+ 
+        public static int OpBeg() 
+        { 
+            int opID = 0; 
+            lock (locker) 
+            { 
+                Operation op = new Operation(); 
+                // IDs come from a static counter that starts at 1 and is incremented under locker,
+                // so they are unique within the process.
+                op.ID = operationSequence++; 
+                op.BeginTime = DateTime.Now; 
+                op.CallStack = new System.Diagnostics.StackTrace().GetFrames(); 
+                Instance.operationState.Add(op.ID, op); 
+ 
+                Instance.logBegin(op); 
+                opID = op.ID; 
+            } 
+ 
+            return opID; 
+        } 
+ 
+        public static void OpEnd(int operationID) 
+        { 
+            Operation op = Instance.GetOperation(operationID); 
+            if (op == null) {return;} 
+ 
+            Instance.logEnd( op); 
+        } 
+ 
+        public static void OpTrace(int operationID, string message) 
+        { 
+            Operation op = Instance.GetOperation(operationID); 
+            if (op == null) { return; } 
+
+            Instance.logTrace(op, message); 
+        } 
+ 
+        public static void OpErr(Exception ex) 
+        { 
+            int currOPOID = DcLog.OpBeg(); 
+            DcLog.OpErr(currOPOID, ex); 
+            DcLog.OpEnd(currOPOID); 
+        } 
+ 
+        /// <summary>
+        /// This writes the same error twice, once for each call.
+        /// </summary>
+        public static void OpErr(int operationID, Exception ex) 
+        {  
+            DcLog.OpErr(operationID, string.Empty,ex); 
+            DcLog.OpErr(operationID, "", ex);                         
+        } 
+ 
+        /// <summary>
+        /// The message argument is not used. Only the exception is logged.
+        /// </summary>
+        public static void OpErr(int operationID,string message, Exception ex) 
+        { 
+            Operation op = Instance.GetOperation(operationID); 
+            if (op == null) { return; } 
+ 
+            Instance.logError(op, ex); 
+        } 
+         
+        private ILog GetLoger(Operation op) 
+        { 
+            // The logger is named after the type at frame 1 of the captured stack, which is
+            // normally the method that called OpBeg.
+            Type refType = op.CallStack[1].GetMethod().ReflectedType; 
+
+            ILog currLog = LogManager.GetLogger(refType); 
+            return currLog; 
+        } 
+ 
+        private void logBegin(Operation op) 
+        { 
+            ILog log = this.GetLoger(op); 
+        } 
+ 
+        private void logTrace(Operation op, string mesage) 
+        { 
+            ILog log = this.GetLoger(op); 
+            // Pads to 130 characters so that log lines line up.
+            log.Debug(string.Format("{0,-130}", op.getTraceMessage(mesage))); 
+        } 
+ 
+        private void logEnd(Operation op) 
+        { 
+            ILog log = this.GetLoger(op); 
+            log.Debug(string.Format("{0,-130}", op.getEndMessage())); 
+        } 
+
+        private void logError(Operation op,Exception ex) 
+        { 
+            ILog log = this.GetLoger(op); 
+            StringBuilder msg = new StringBuilder(); 
+            msg.AppendLine(op.getLeadSpaces() + "-----------------------------------"); 
+            msg.AppendLine(op.getLeadSpaces() + " Message: " + ex.Message); 
+            msg.AppendLine(); 
+            if (ex.StackTrace != null)  
+            { 
+                msg.AppendLine(ex.StackTrace.ToString()); 
+            } 
+            msg.AppendLine(op.getLeadSpaces() + "-----------------------------------"); 
+            log.Error(op.getTraceMessage(string.Empty), ex); 
+
+            log.Error(msg.ToString()); 
+        } 
+    } 
+}
