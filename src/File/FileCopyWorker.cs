@@ -130,8 +130,7 @@ namespace Com.TeldeRen.WinRichCopy.File
  
                             if (byteBuffer != null) 
                             { 
-                                // The cast to int limits the write offset to 2 GB.
-                                frwDestination.WriteBytes((int)CurrentPosition, byteBuffer); 
+                                frwDestination.WriteBytes(CurrentPosition, byteBuffer); 
 
                                 if (byteBuffer.Length > 0) 
                                     CurrentPosition += byteBuffer.Length; 

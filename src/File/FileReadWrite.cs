@@ -108,7 +108,7 @@ namespace Com.TeldeRen.WinRichCopy.File
             return results;
         } 
 
-        public void WriteBytes(int start, byte[] buf) 
+        public void WriteBytes(long start, byte[] buf) 
         {
             using (UtilitiesRWLSFile.Write(_sync)) 
             { 
