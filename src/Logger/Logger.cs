@@ -175,9 +175,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
         private Operation GetOperation(int opID) 
         { 
             Operation op = null; 
-            // Locks the dictionary itself, but OpBeg adds under locker, so these two locks do not
-            // exclude each other.
-            lock (operationState) 
+            lock (locker) 
             { 
                 if (operationState.ContainsKey(opID)) 
                 { 
@@ -244,24 +242,17 @@ namespace Com.TeldeRen.WinRichCopy.Logger
             DcLog.OpEnd(currOPOID); 
         } 
  
-        /// <summary>
-        /// This writes the same error twice, once for each call.
-        /// </summary>
         public static void OpErr(int operationID, Exception ex) 
         {  
             DcLog.OpErr(operationID, string.Empty,ex); 
-            DcLog.OpErr(operationID, "", ex);                         
         } 
  
-        /// <summary>
-        /// The message argument is not used. Only the exception is logged.
-        /// </summary>
         public static void OpErr(int operationID,string message, Exception ex) 
         { 
             Operation op = Instance.GetOperation(operationID); 
             if (op == null) { return; } 
  
-            Instance.logError(op, ex); 
+            Instance.logError(op, message, ex); 
         } 
          
         private ILog GetLoger(Operation op) 
@@ -277,6 +268,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
         private void logBegin(Operation op) 
         { 
             ILog log = this.GetLoger(op); 
+            log.Debug(string.Format("{0,-130}", op.getBeginMessage())); 
         } 
  
         private void logTrace(Operation op, string mesage) 
@@ -292,7 +284,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
             log.Debug(string.Format("{0,-130}", op.getEndMessage())); 
         } 
 
-        private void logError(Operation op,Exception ex) 
+        private void logError(Operation op,string message,Exception ex) 
         { 
             ILog log = this.GetLoger(op); 
             StringBuilder msg = new StringBuilder(); 
@@ -304,7 +296,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
                 msg.AppendLine(ex.StackTrace.ToString()); 
             } 
             msg.AppendLine(op.getLeadSpaces() + "-----------------------------------"); 
-            log.Error(op.getTraceMessage(string.Empty), ex); 
+            log.Error(op.getTraceMessage(message), ex); 
 
             log.Error(msg.ToString()); 
         } 
