@@ -24,6 +24,7 @@ namespace Com.TeldeRen.WinRichCopy.File
 
         private readonly string SourceFile;
         private readonly string DestinationFile;
+        private readonly long SourceLength;
         private readonly List<FileCopyWorker> Workers = new List<FileCopyWorker>();
 
         /// <summary>
@@ -36,7 +37,7 @@ namespace Com.TeldeRen.WinRichCopy.File
             this.DestinationFile = destination;
             this.WorkerReportsProgress = true;
 
-            long length = new FileInfo(source).Length;
+            long length = this.SourceLength = new FileInfo(source).Length;
             int parts = (int)Math.Min(PartCount, length);
             for (int i = 0; i < parts; i++)
             {
@@ -57,7 +58,7 @@ namespace Com.TeldeRen.WinRichCopy.File
             // An older, longer destination must not keep its tail.
             using (FileStream fs = new FileStream(this.DestinationFile, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
             {
-                fs.SetLength(new FileInfo(this.SourceFile).Length);
+                fs.SetLength(this.SourceLength);
             }
 
             foreach (FileCopyWorker worker in this.Workers)
