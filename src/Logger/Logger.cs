@@ -32,7 +32,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
         } 
  
         /// <summary>
-        /// Counts consecutive frames above the first whose type namespace starts with "TSO". It
+        /// Counts consecutive frames above the first whose type namespace is this program's. It
         /// stops at the first frame that does not match.
         /// </summary>
         private int MethodLevel() 
@@ -41,7 +41,8 @@ namespace Com.TeldeRen.WinRichCopy.Logger
  
             for (int i = 1; i < CallStack.Length; i++) 
             { 
-                if (CallStack[i].GetMethod().ReflectedType.Namespace.StartsWith("TSO")) 
+                string ns = CallStack[i].GetMethod().ReflectedType.Namespace; 
+                if (ns != null && ns.StartsWith("Com.TeldeRen.WinRichCopy")) 
                 { 
                     level++; 
                 } 
@@ -121,8 +122,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
  
     /// <summary>
     /// Process-wide singleton for operation logging. Every OpBeg adds an Operation to
-    /// operationState, and nothing here ever removes one, so the dictionary grows for the life of
-    /// the process.
+    /// operationState, and OpEnd removes it.
     /// </summary>
     public class DcLog 
     { 
@@ -225,6 +225,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
             if (op == null) {return;} 
  
             Instance.logEnd( op); 
+            lock (locker) { Instance.operationState.Remove(operationID); } 
         } 
  
         public static void OpTrace(int operationID, string message) 
@@ -257,9 +258,13 @@ namespace Com.TeldeRen.WinRichCopy.Logger
          
         private ILog GetLoger(Operation op) 
         { 
-            // The logger is named after the type at frame 1 of the captured stack, which is
-            // normally the method that called OpBeg.
+            // The logger is named after the type that called OpBeg, skipping DcLog itself as
+            // GetCallerName does.
             Type refType = op.CallStack[1].GetMethod().ReflectedType; 
+            if (refType == typeof(DcLog)) 
+            { 
+                refType = op.CallStack[2].GetMethod().ReflectedType; 
+            } 
 
             ILog currLog = LogManager.GetLogger(refType); 
             return currLog; 
