@@ -24,8 +24,7 @@ namespace Com.TeldeRen.WinRichCopy.File
 
         /// <summary>
         /// Share of the part copied so far, as a whole percent. Example: StartPosition 1000,
-        /// PartLenght 500, CurrentPosition 1250 gives 50. A zero PartLenght divides by zero in
-        /// double, so the cast result is not a usable percent.
+        /// PartLenght 500, CurrentPosition 1250 gives 50. A zero PartLenght gives 0.
         /// </summary>
         public int ProgressPct
         {
@@ -41,7 +40,7 @@ namespace Com.TeldeRen.WinRichCopy.File
 
                     // Clamped because CurrentPosition is 0 until the copy starts, which is below
                     // StartPosition for every part but the first.
-                    if (pct < 0)
+                    if (pct < 0 || double.IsNaN(pct))
                     {
                         pct = 0;
                     }
@@ -98,7 +97,7 @@ namespace Com.TeldeRen.WinRichCopy.File
                 if (this.Item != null) 
                 { 
  
-                    frwSource = new FileReadWrite(this.Item.SourceFile); 
+                    frwSource = new FileReadWrite(this.Item.SourceFile, FileAccess.Read); 
                     frwDestination =new FileReadWrite(this.Item.DestinationFile); 
 
  
@@ -108,8 +107,8 @@ namespace Com.TeldeRen.WinRichCopy.File
                     try 
                     { 
 
-                        // Loops until the whole part is copied. If a read keeps returning an empty
-                        // buffer, CurrentPosition never advances and the loop does not end.
+                        // Loops until the whole part is copied, or until a read past the end of a
+                        // shorter source returns an empty buffer.
                         while (CurrentPosition < this.Item.StartPosition + this.Item.PartLenght) 
                         { 
                             if (CurrentPosition < this.Item.StartPosition) 
@@ -134,6 +133,8 @@ namespace Com.TeldeRen.WinRichCopy.File
 
                                 if (byteBuffer.Length > 0) 
                                     CurrentPosition += byteBuffer.Length; 
+                                else 
+                                    break; 
                             } 
                             byteBuffer = null; 
                              

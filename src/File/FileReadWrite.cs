@@ -19,16 +19,15 @@ namespace Com.TeldeRen.WinRichCopy.File
 
         private ReaderWriterLockSlim _sync = new ReaderWriterLockSlim();
      
-        public FileReadWrite(string strFilePath) 
+        public FileReadWrite(string strFilePath, FileAccess access = FileAccess.ReadWrite) 
         { 
  
             int currID = DcLog.OpBeg(); 
             try 
             { 
-                // OpenOrCreate with shared ReadWrite lets several workers open the same
-                // destination at once and write their own ranges. It also creates a missing source
-                // file as an empty file.
-                fs = new FileStream(strFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite); 
+                // Shared ReadWrite lets several workers open the same destination at once and write
+                // their own ranges. A missing file throws; the copy creates the destination first.
+                fs = new FileStream(strFilePath, FileMode.Open, access, FileShare.ReadWrite); 
  
                 bufOutStream = new BufferedStream(fs); 
                 bufInStream = new BufferedStream(fs); 
@@ -61,6 +60,7 @@ namespace Com.TeldeRen.WinRichCopy.File
             catch (Exception ex) 
             { 
                  DcLog.OpErr(currID,ex); 
+                 fs.Close(); 
             } 
             DcLog.OpEnd(currID); 
         } 
@@ -68,9 +68,8 @@ namespace Com.TeldeRen.WinRichCopy.File
         #endregion 
  
         /// <summary>
-        /// Returns null when start is negative. On a failed read it returns a zeroed buffer of the
-        /// requested length. At end of file the returned array keeps the requested length even when
-        /// fewer bytes were read, so callers cannot tell how much was actually read.
+        /// Returns null when start is negative. A failed read throws. At end of file the returned
+        /// array holds only the bytes actually read, and is empty past the end.
         /// </summary>
         public byte[] ReadBytes(long start, int lenght) 
         {
@@ -94,11 +93,13 @@ namespace Com.TeldeRen.WinRichCopy.File
                         int data = bufInStream.Read(bytes, 0, bytes.Length); 
 
                         DcLog.OpTrace(currID, "readed " + data + " bytes.");
+                        Array.Resize(ref bytes, data);
 
                     } 
                     catch (Exception ex) 
                     { 
                         DcLog.OpErr(currID, ex); 
+                        throw; 
                     } 
                 } 
                 DcLog.OpEnd(currID);
@@ -126,6 +127,7 @@ namespace Com.TeldeRen.WinRichCopy.File
                         catch (Exception ex) 
                         { 
                             DcLog.OpErr(currID, ex); 
+                            throw; 
                         } 
                     } 
                     finally 
@@ -152,9 +154,9 @@ namespace Com.TeldeRen.WinRichCopy.File
             FileStream fileStream = null; 
             try 
             { 
-                // Opened for ReadWrite with shared ReadWrite so the hash can be taken while other
+                // Opened for Read with shared ReadWrite so the hash can be taken while other
                 // handles are open.
-                fileStream = new FileStream(FileNameAndPath, FileMode.Open ,FileAccess.ReadWrite, FileShare.ReadWrite); 
+                fileStream = new FileStream(FileNameAndPath, FileMode.Open ,FileAccess.Read, FileShare.ReadWrite); 
                 computedHash = ComputeMD5Hash(fileStream);
             } 
             catch (Exception ex) 
@@ -222,7 +224,7 @@ namespace Com.TeldeRen.WinRichCopy.File
 
             try
             {
-                sourceStream = new FileStream(source, FileMode.Open);
+                sourceStream = new FileStream(source, FileMode.Open, FileAccess.Read);
             }
             catch (FileNotFoundException fnfe)
             {
@@ -233,13 +235,19 @@ namespace Com.TeldeRen.WinRichCopy.File
 
             try
             {
-                destinationStream = new FileStream(destination, FileMode.Open);
+                destinationStream = new FileStream(destination, FileMode.Open, FileAccess.Read);
             }
             catch (FileNotFoundException fnfe)
             {
                 DcLog.OpErr(fnfe);
                 System.Console.WriteLine(fnfe.Message);
                 retValue = 0;
+            }
+            catch
+            {
+                if (sourceStream != null)
+                    sourceStream.Close();
+                throw;
             }
 
             try

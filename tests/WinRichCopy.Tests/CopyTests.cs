@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using Com.TeldeRen.WinRichCopy.File;
@@ -37,25 +38,57 @@ namespace Com.TeldeRen.WinRichCopy.Tests
             string source = WriteFile("source.bin", data);
             string destination = WriteFile("destination.bin", new byte[data.Length + 5000]);
 
-            object result = null;
-            ManualResetEvent completed = new ManualResetEvent(false);
             using (FileCopyManager manager = new FileCopyManager(source, destination))
             {
-                manager.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
-                {
-                    result = e.Error ?? e.Result;
-                    completed.Set();
-                };
-                manager.RunWorkerAsync();
-                Assert.True(completed.WaitOne(TimeSpan.FromSeconds(60)));
+                Assert.Equal("4 of 4 parts copied", RunCopy(manager));
 
                 int pct = 0;
                 StringBuilder ns = new StringBuilder();
                 manager.GetStatus(ref pct, ref ns);
                 Assert.Equal(100, pct);
             }
-            Assert.IsType<string>(result);
             Assert.Equal(data, System.IO.File.ReadAllBytes(destination));
+
+            // A source that another program reads, shutting out writers, copies as well.
+            using (new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal("4 of 4 parts copied", RunCopy(new FileCopyManager(source, destination)));
+            }
+        }
+
+        [Fact]
+        public void CopyCountsOnlyPartsReadFromTheSource()
+        {
+            byte[] data = new byte[4096];
+            new Random(2).NextBytes(data);
+            string source = WriteFile("source.bin", data);
+            string destination = Path.Combine(dir, "destination.bin");
+
+            // The source shrinks after Start: part 2 is cut short and part 3 has nothing left.
+            FileCopyManager manager = new FileCopyManager(source, destination);
+            System.IO.File.WriteAllBytes(source, data.Take(2500).ToArray());
+            Assert.Equal("2 of 4 parts copied", RunCopy(manager));
+            Assert.Equal(data.Take(2500), System.IO.File.ReadAllBytes(destination).Take(2500));
+
+            // A source deleted after Start is not created again.
+            manager = new FileCopyManager(source, destination);
+            System.IO.File.Delete(source);
+            Assert.Equal("0 of 4 parts copied", RunCopy(manager));
+            Assert.False(System.IO.File.Exists(source));
+        }
+
+        private static object RunCopy(FileCopyManager manager)
+        {
+            object result = null;
+            ManualResetEvent completed = new ManualResetEvent(false);
+            manager.RunWorkerCompleted += delegate (object sender, RunWorkerCompletedEventArgs e)
+            {
+                result = e.Error ?? e.Result;
+                completed.Set();
+            };
+            manager.RunWorkerAsync();
+            Assert.True(completed.WaitOne(TimeSpan.FromSeconds(60)));
+            return result;
         }
 
         [Fact]
@@ -67,6 +100,13 @@ namespace Com.TeldeRen.WinRichCopy.Tests
 
             Assert.Equal(FileReadWrite.ComputeMD5Hash(source), FileReadWrite.ComputeMD5Hash(copy));
             Assert.Equal(5, FileReadWrite.BinaryFileCompare(source, other));
+
+            // Another program reading the source and shutting out writers does not stop the check.
+            using (new FileStream(source, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal(FileReadWrite.ComputeMD5Hash(copy), FileReadWrite.ComputeMD5Hash(source));
+                Assert.Equal(5, FileReadWrite.BinaryFileCompare(source, other));
+            }
 
             string missing = Path.Combine(dir, "missing.bin");
             Assert.Equal(string.Empty, FileReadWrite.ComputeMD5Hash(missing));
