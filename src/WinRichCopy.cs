@@ -24,7 +24,7 @@ namespace Com.TeldeRen.WinRichCopy
 
         /// <summary>
         /// Destination browsing needs a source, because the destination name is taken from it;
-        /// Start and MD5 also need an existing, non-empty source file.
+        /// Start and MD5 also need an existing, non-empty source file, and Start no running copy.
         /// </summary>
         private void EnableStart()
         {
@@ -40,7 +40,7 @@ namespace Com.TeldeRen.WinRichCopy
                 FileInfo src = new FileInfo(this.textBoxSource.Text);
                 if (src.Exists && src.Length > 0)
                 {
-                    this.buttonStart.Enabled = true;
+                    this.buttonStart.Enabled = this.Worker == null;
                     this.buttonCheckMD5Hash.Enabled = true;
                 }
             }

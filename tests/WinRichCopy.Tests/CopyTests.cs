@@ -2,8 +2,10 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using Com.TeldeRen.WinRichCopy.File;
 using Xunit;
 
@@ -75,6 +77,41 @@ namespace Com.TeldeRen.WinRichCopy.Tests
             System.IO.File.Delete(source);
             Assert.Equal("0 of 4 parts copied", RunCopy(manager));
             Assert.False(System.IO.File.Exists(source));
+        }
+
+        [Fact]
+        public void StartStaysOffWhileACopyRuns()
+        {
+            string source = WriteFile("source.bin", new byte[8 * 1024 * 1024]);
+            SynchronizationContext context = SynchronizationContext.Current;
+            try
+            {
+                using (WinRichCopy form = new WinRichCopy())
+                {
+                    form.Show();
+                    form.Controls.Find("textBoxSource", true)[0].Text = source;
+                    form.Controls.Find("textBoxDestination", true)[0].Text = Path.Combine(dir, "copy.bin");
+                    Button start = (Button)form.Controls.Find("buttonStart", true)[0];
+                    MethodInfo enableStart = typeof(WinRichCopy).GetMethod("EnableStart", BindingFlags.NonPublic | BindingFlags.Instance);
+                    FieldInfo worker = typeof(WinRichCopy).GetField("Worker", BindingFlags.NonPublic | BindingFlags.Instance);
+                    enableStart.Invoke(form, null);
+                    start.PerformClick();
+
+                    // What a source Browse does after its dialog, while the copy's completion
+                    // waits on the form's message queue.
+                    enableStart.Invoke(form, null);
+                    Assert.False(start.Enabled);
+
+                    DateTime until = DateTime.Now.AddSeconds(60);
+                    while (worker.GetValue(form) != null && DateTime.Now < until)
+                        Application.DoEvents();
+                    Assert.True(start.Enabled);
+                }
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
         }
 
         private static object RunCopy(FileCopyManager manager)
