@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO; 
-using System.Management; 
 using System.Text;
 using System.Threading;
-using Microsoft.Win32; 
 using Com.TeldeRen.WinRichCopy.Logger; 
 
 namespace Com.TeldeRen.WinRichCopy.File

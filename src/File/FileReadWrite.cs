@@ -1,7 +1,6 @@
 using System; 
 using System.IO; 
 using System.Threading;
-using System.Management;
 using Com.TeldeRen.WinRichCopy.Logger; 
 using System.Security.Cryptography;
  
