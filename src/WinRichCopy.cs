@@ -76,9 +76,9 @@ namespace Com.TeldeRen.WinRichCopy
                 string folderName = folderBrowserDialog1.SelectedPath;
                 if (Directory.Exists(folderName))
                 {
-                    DirectoryInfo srcDir = new DirectoryInfo(folderName);
+                    DirectoryInfo destDir = new DirectoryInfo(folderName);
                     // The copy keeps the source file name inside the chosen folder.
-                    FileInfo dest = new FileInfo(srcDir.FullName + "\\" + src.Name);
+                    FileInfo dest = new FileInfo(destDir.FullName + "\\" + src.Name);
                     this.textBoxDestination.Text = dest.FullName;
                 }
             }
@@ -147,9 +147,9 @@ namespace Com.TeldeRen.WinRichCopy
         {
             // pass current progress percentage (already calculated in the worker)
             // pass message (passed in via ReportProgress) as "user state"
-            FileCopyManager Worker = (FileCopyManager)sender;
+            FileCopyManager worker = (FileCopyManager)sender;
             // UserState is cast to string, so the worker must report a string or null.
-            this.UpdateProgress(e.ProgressPercentage, (string)e.UserState, Worker.StartTime);
+            this.UpdateProgress(e.ProgressPercentage, (string)e.UserState, worker.StartTime);
             this.Refresh();
         }
 
@@ -157,19 +157,19 @@ namespace Com.TeldeRen.WinRichCopy
         {
             // The bar throws if the value is outside 0..100.
             this.progressBarProcess.Value = progressPct;
-            TimeSpan stop = DateTime.Now - start;
+            TimeSpan elapsed = DateTime.Now - start;
             long ticks = 0;
             if (this.progressBarProcess.Value > 0)
             {
                 // Linear estimate: remaining = (100 - pct) * elapsed / pct. For example, 25% after
                 // 30 s gives 75 * 1.2 s = 90 s left.
-                ticks = (100 - this.progressBarProcess.Value) * (stop.Ticks / this.progressBarProcess.Value);
+                ticks = (100 - this.progressBarProcess.Value) * (elapsed.Ticks / this.progressBarProcess.Value);
             }
             else
             {
                 // At 0% there is no rate yet, so the estimate falls back to 100 times the elapsed
                 // time.
-                ticks = (100 - this.progressBarProcess.Value) * (stop.Ticks);
+                ticks = (100 - this.progressBarProcess.Value) * (elapsed.Ticks);
             }
             StringBuilder tip = new StringBuilder();
             tip.AppendLine("     Progress " + this.progressBarProcess.Value + "%. ");
@@ -179,7 +179,7 @@ namespace Com.TeldeRen.WinRichCopy
                 TimeSpan remaining = new TimeSpan(ticks);
                 tip.AppendLine("     Remaining time " + Format.FormatTimeSpanMin(remaining) + ".");
             }
-            tip.AppendLine("     Elapsed time " + Format.FormatTimeSpanMin(stop) + ".");
+            tip.AppendLine("     Elapsed time " + Format.FormatTimeSpanMin(elapsed) + ".");
             SetToolTip(this.progressBarProcess, tip.ToString());
 
             StringBuilder ns = new StringBuilder();

@@ -42,7 +42,7 @@ namespace Com.TeldeRen.WinRichCopy.File
                 FilePart part = new FilePart(source, destination, i);
                 part.BufferSize = BufferSize;
                 part.StartPosition = i * (length / parts);
-                part.PartLenght = (i == parts - 1) ? length - part.StartPosition : length / parts;
+                part.PartLength = (i == parts - 1) ? length - part.StartPosition : length / parts;
 
                 FileCopyWorker worker = new FileCopyWorker(part, new ManualResetEvent(false));
                 worker.Progress += new FileCopyWorker.ProgressEvHandler(WorkerProgress);
@@ -106,8 +106,8 @@ namespace Com.TeldeRen.WinRichCopy.File
             foreach (FileCopyWorker worker in this.Workers)
             {
                 int partPct = worker.ProgressPct;
-                total += worker.Item.PartLenght;
-                done += worker.Item.PartLenght * partPct;
+                total += worker.Item.PartLength;
+                done += worker.Item.PartLength * partPct;
                 ns.AppendLine("Part " + worker.Item.ThreadIndex + ": " + partPct + "%");
             }
             pct = (total > 0) ? (int)(done / total) : 0;

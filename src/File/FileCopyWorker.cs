@@ -23,7 +23,7 @@ namespace Com.TeldeRen.WinRichCopy.File
 
         /// <summary>
         /// Share of the part copied so far, as a whole percent. Example: StartPosition 1000,
-        /// PartLenght 500, CurrentPosition 1250 gives 50. A zero PartLenght gives 0.
+        /// PartLength 500, CurrentPosition 1250 gives 50. A zero PartLength gives 0.
         /// </summary>
         public int ProgressPct
         {
@@ -33,7 +33,7 @@ namespace Com.TeldeRen.WinRichCopy.File
                 if (this.Item != null)
                 {
                     double pos = this.CurrentPosition - this.Item.StartPosition;
-                    double len = this.Item.PartLenght;
+                    double len = this.Item.PartLength;
 
                     double pct = ((pos / len) * 100.0);
 
@@ -108,7 +108,7 @@ namespace Com.TeldeRen.WinRichCopy.File
 
                         // Loops until the whole part is copied, or until a read past the end of a
                         // shorter source returns an empty buffer.
-                        while (CurrentPosition < this.Item.StartPosition + this.Item.PartLenght) 
+                        while (CurrentPosition < this.Item.StartPosition + this.Item.PartLength) 
                         { 
                             if (CurrentPosition < this.Item.StartPosition) 
                             { 
@@ -118,10 +118,10 @@ namespace Com.TeldeRen.WinRichCopy.File
                             long nextPosition = CurrentPosition - this.Item.StartPosition; 
  
                             // Shrinks the last read so it does not run past the end of the part.
-                            // Example: PartLenght 10, BufferSize 4, offset 8 reads 2 bytes.
-                            if (this.Item.PartLenght - nextPosition < this.Item.BufferSize) 
+                            // Example: PartLength 10, BufferSize 4, offset 8 reads 2 bytes.
+                            if (this.Item.PartLength - nextPosition < this.Item.BufferSize) 
                             { 
-                                bytesToRead = (int)(this.Item.PartLenght - nextPosition); 
+                                bytesToRead = (int)(this.Item.PartLength - nextPosition); 
                             } 
  
                             byte[] byteBuffer = frwSource.ReadBytes(CurrentPosition, bytesToRead); 

@@ -37,12 +37,12 @@ namespace Com.TeldeRen.WinRichCopy.File
         public long BufferSize; 
 
         /// <summary>
-        /// Byte offset of the part in both the source and the destination. Together with PartLenght
-        /// it gives the range [StartPosition, StartPosition+PartLenght).
+        /// Byte offset of the part in both the source and the destination. Together with PartLength
+        /// it gives the range [StartPosition, StartPosition+PartLength).
         /// </summary>
         public long StartPosition; 
 
-        public long PartLenght; 
+        public long PartLength; 
  
         #endregion 
     } 

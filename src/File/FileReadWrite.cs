@@ -70,7 +70,7 @@ namespace Com.TeldeRen.WinRichCopy.File
         /// Returns null when start is negative. A failed read throws. At end of file the returned
         /// array holds only the bytes actually read, and is empty past the end.
         /// </summary>
-        public byte[] ReadBytes(long start, int lenght) 
+        public byte[] ReadBytes(long start, int length) 
         {
             byte[] results=null;
             using (UtilitiesRWLSFile.Read(_sync))  
@@ -85,14 +85,14 @@ namespace Com.TeldeRen.WinRichCopy.File
                 } 
                 else 
                 { 
-                    bytes = new byte[lenght]; 
+                    bytes = new byte[length]; 
                     try 
                     { 
                         bufInStream.Seek(start, SeekOrigin.Begin); 
-                        int data = bufInStream.Read(bytes, 0, bytes.Length); 
+                        int bytesRead = bufInStream.Read(bytes, 0, bytes.Length); 
 
-                        DcLog.OpTrace(currID, "readed " + data + " bytes.");
-                        Array.Resize(ref bytes, data);
+                        DcLog.OpTrace(currID, "readed " + bytesRead + " bytes.");
+                        Array.Resize(ref bytes, bytesRead);
 
                     } 
                     catch (Exception ex) 

@@ -238,9 +238,9 @@ namespace Com.TeldeRen.WinRichCopy.Logger
  
         public static void OpErr(Exception ex) 
         { 
-            int currOPOID = DcLog.OpBeg(); 
-            DcLog.OpErr(currOPOID, ex); 
-            DcLog.OpEnd(currOPOID); 
+            int currID = DcLog.OpBeg(); 
+            DcLog.OpErr(currID, ex); 
+            DcLog.OpEnd(currID); 
         } 
  
         public static void OpErr(int operationID, Exception ex) 
@@ -256,7 +256,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
             Instance.logError(op, message, ex); 
         } 
          
-        private ILog GetLoger(Operation op) 
+        private ILog GetLogger(Operation op) 
         { 
             // The logger is named after the type that called OpBeg, skipping DcLog itself as
             // GetCallerName does.
@@ -272,26 +272,26 @@ namespace Com.TeldeRen.WinRichCopy.Logger
  
         private void logBegin(Operation op) 
         { 
-            ILog log = this.GetLoger(op); 
+            ILog log = this.GetLogger(op); 
             log.Debug(string.Format("{0,-130}", op.getBeginMessage())); 
         } 
  
-        private void logTrace(Operation op, string mesage) 
+        private void logTrace(Operation op, string message) 
         { 
-            ILog log = this.GetLoger(op); 
+            ILog log = this.GetLogger(op); 
             // Pads to 130 characters so that log lines line up.
-            log.Debug(string.Format("{0,-130}", op.getTraceMessage(mesage))); 
+            log.Debug(string.Format("{0,-130}", op.getTraceMessage(message))); 
         } 
  
         private void logEnd(Operation op) 
         { 
-            ILog log = this.GetLoger(op); 
+            ILog log = this.GetLogger(op); 
             log.Debug(string.Format("{0,-130}", op.getEndMessage())); 
         } 
 
         private void logError(Operation op,string message,Exception ex) 
         { 
-            ILog log = this.GetLoger(op); 
+            ILog log = this.GetLogger(op); 
             StringBuilder msg = new StringBuilder(); 
             msg.AppendLine(op.getLeadSpaces() + "-----------------------------------"); 
             msg.AppendLine(op.getLeadSpaces() + " Message: " + ex.Message); 
