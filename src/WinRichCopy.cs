@@ -118,7 +118,7 @@ namespace Com.TeldeRen.WinRichCopy
             FileCopyManager worker = (FileCopyManager)sender;
             StringBuilder ns = new StringBuilder();
             int pct = 0;
-            if (e.Cancelled == true)
+            if (e.Cancelled)
             {
                 ns.AppendLine("You cancelled!");
             }

@@ -72,7 +72,6 @@ namespace Com.TeldeRen.WinRichCopy.File
         /// </summary>
         public byte[] ReadBytes(long start, int length) 
         {
-            byte[] results=null;
             using (UtilitiesRWLSFile.Read(_sync))  
             { 
                 int currID = DcLog.OpBeg(); 
@@ -103,9 +102,8 @@ namespace Com.TeldeRen.WinRichCopy.File
                 } 
                 DcLog.OpEnd(currID);
 
-                results = bytes;
+                return bytes;
             }
-            return results;
         } 
 
         public void WriteBytes(long start, byte[] buf) 

@@ -56,7 +56,6 @@ namespace Com.TeldeRen.WinRichCopy.Logger
  
         private string GetCallerName() 
         { 
-            string msgStr = string.Empty; 
             int i = 1; 
  
             // Skips one more frame when frame 1 is DcLog itself, such as OpErr(Exception) calling
@@ -65,22 +64,19 @@ namespace Com.TeldeRen.WinRichCopy.Logger
             { 
                 i = 2; 
             } 
-            msgStr = CallStack[i].GetMethod().ReflectedType + "\t" 
+            return CallStack[i].GetMethod().ReflectedType + "\t" 
                 + CallStack[i].GetMethod().Name; 
-            return msgStr; 
         } 
  
         private string GetCallerMethodName() 
         { 
-            string msgStr = string.Empty; 
             int i = 1; 
  
             if (CallStack[1].GetMethod().ReflectedType == typeof(DcLog)) 
             { 
                 i = 2; 
             } 
-            msgStr =  CallStack[i].GetMethod().Name; 
-            return msgStr; 
+            return CallStack[i].GetMethod().Name; 
         } 
  
         public string getBeginMessage() 
@@ -266,8 +262,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
                 refType = op.CallStack[2].GetMethod().ReflectedType; 
             } 
 
-            ILog currLog = LogManager.GetLogger(refType); 
-            return currLog; 
+            return LogManager.GetLogger(refType); 
         } 
  
         private void logBegin(Operation op) 
@@ -298,7 +293,7 @@ namespace Com.TeldeRen.WinRichCopy.Logger
             msg.AppendLine(); 
             if (ex.StackTrace != null)  
             { 
-                msg.AppendLine(ex.StackTrace.ToString()); 
+                msg.AppendLine(ex.StackTrace); 
             } 
             msg.AppendLine(op.getLeadSpaces() + "-----------------------------------"); 
             log.Error(op.getTraceMessage(message), ex); 
